@@ -277,8 +277,9 @@ public class GameView : BaseView
             SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(delegate 
             {
                 // Reads curIndex when the ad finishes, so a different button picked during the ad
-                // gets unlocked instead. This unlock is not saved with ES3.
+                // gets unlocked instead.
                 Singleton<DataManager>.Get().DamageUnlock[curIndex] = true;
+                ES3.Save("DamageUnlock", Singleton<DataManager>.Get().DamageUnlock);
                 attackbtnadicon[curIndex].SetActive(false);
                 if (curIndex == 2)
                 {

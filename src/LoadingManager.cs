@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DataInterface;
-using AssetBundleTool;
 using Nova.Manager;
-using Nova.Tool;
 
 public class LoadingManager : Singleton<LoadingManager>
 {

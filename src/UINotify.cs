@@ -37,7 +37,7 @@ public class UINotify : Singleton<UINotify>
         SendNotification(new NotificationData(name, null));
     }
 
-    public void SendNotification(UIEvent name, object[] data)
+    public void SendNotification(UIEvent name, params object[] data)
     {
         SendNotification(new NotificationData(name, data));
     }
