@@ -68,7 +68,7 @@ public static class Program
                 Host.Frame();
                 break;
             case "drag":
-                Host.SetMouse(new Vector3(Screen.width / 2, Screen.height / 2), true);
+                Host.SetMouse(new Vector3(Screen.width / 2, Screen.height / 2, 0), true);
                 Host.SetAxes(Float(1), Float(2));
                 Host.Frame(Int(3));
                 Host.SetAxes(0, 0);

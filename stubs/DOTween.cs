@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
+    public enum Ease { OutQuad, InOutQuad }
     public enum LoopType { Restart, Yoyo }
 
     public class Tween
@@ -24,8 +24,6 @@ namespace DG.Tweening
         internal bool backwards, playing = true, autoKill = true;
 
         public bool IsPlaying() => playing;
-        /// <summary>How far the tween is through its current loop, 0 to 1.</summary>
-        public float ElapsedPercentage() => duration > 0 ? elapsed / duration : 1;
 
         internal void Restart() { elapsed = 0; loopsDone = 0; backwards = false; playing = true; }
 
@@ -60,8 +58,7 @@ namespace DG.Tweening
         void Apply()
         {
             float t = duration > 0 ? Mathf.Clamp01(elapsed / duration) : 1;
-            t = ease == Ease.Linear ? t : ease == Ease.InQuad ? t * t : ease == Ease.OutQuad ? 1 - (1 - t) * (1 - t)
-                : t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
+            t = ease == Ease.OutQuad ? 1 - (1 - t) * (1 - t) : t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
             apply?.Invoke(t);
         }
     }

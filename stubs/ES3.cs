@@ -20,6 +20,4 @@ public static class ES3
 
     /// <summary>The saved value, or defaultValue when the key was never saved.</summary>
     public static T Load<T>(string key, T defaultValue) => Read().TryGetPropertyValue(key, out var node) ? node.Deserialize<T>() : defaultValue;
-
-    public static bool KeyExists(string key) => Read().ContainsKey(key);
 }

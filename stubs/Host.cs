@@ -109,7 +109,6 @@ namespace UnityEngine
             for (int n = 0; n < count; n++)
             {
                 Time.frameCount++;
-                Time.unscaledDeltaTime = FrameStep;
                 Time.deltaTime = FrameStep * Time.timeScale;
                 Time.time += Time.deltaTime;
                 var live = AllComponents().ToList();
@@ -161,7 +160,7 @@ namespace UnityEngine
             Input.axisX = Input.axisY = 0;
             PointerOverUI = false;
             EventSystem.current = null;
-            Random.InitState(1);
+            Random.rng = new System.Random(1);
         }
         #endregion
 

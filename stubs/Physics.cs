@@ -86,14 +86,13 @@ namespace UnityEngine
             }
             return hitInfo.collider != null;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, ~0);
     }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
         public static Camera main => Host.AllComponents().OfType<Camera>()
-            .FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+            .FirstOrDefault(c => c.isActiveAndEnabled && c.tag == "MainCamera");
 
         float TanHalf => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
         float Aspect => (float)Screen.width / Screen.height;

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToList()) c(); }
     }
@@ -135,7 +134,6 @@ namespace UnityEngine.U2D
     {
         /// <summary>The packed sprites' names, comma separated (the outline's way to list them).</summary>
         public string spriteNames = "";
-        public int spriteCount => spriteNames.Split(',', StringSplitOptions.RemoveEmptyEntries).Length;
         /// <summary>A blank sprite of that name, or null when the atlas holds none.</summary>
         public Sprite GetSprite(string name) => spriteNames.Split(',').Contains(name) ? new Sprite { name = name } : null;
     }

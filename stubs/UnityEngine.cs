@@ -89,7 +89,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform._parent == null ? !asset : transform._parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -117,15 +116,6 @@ namespace UnityEngine
             if (!inactive && !go.activeSelf) return;
             list.AddRange(go.GetComponents<T>());
             foreach (var c in go.transform.children) Collect(c.gameObject, list, inactive);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t._parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         public void SetActive(bool value)
@@ -160,13 +150,11 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         internal virtual bool IsEnabled => true;
     }
 
@@ -199,8 +187,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));
-        public void CancelInvoke() => invokes.Clear();
-        public bool IsInvoking() => invokes.Count > 0;
 
         /// <summary>Runs to the first yield at once; <c>yield return null</c> resumes next frame.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -209,8 +195,6 @@ namespace UnityEngine
             if (routine.MoveNext()) coroutines.Add(co);
             return co;
         }
-        public void StopAllCoroutines() => coroutines.Clear();
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -225,7 +209,6 @@ namespace UnityEngine
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => _parent?.children.IndexOf(this) ?? 0;
         public void SetAsLastSibling()
         {
             if (_parent == null) return;
@@ -295,7 +278,6 @@ namespace UnityEngine
             var v = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -303,8 +285,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-        public void Translate(Vector3 v) => localPosition += v;
     }
 
     public class RectTransform : Transform
@@ -313,10 +293,7 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-    }
+    public class ScriptableObject : Object { }
 
     public class Texture : Object { }
     public class Sprite : Object { }
@@ -339,11 +316,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; Console.WriteLine($"[sound] {clip?.name}{(loop ? " (loop)" : "")}"); }
+        public void Play() { Console.WriteLine($"[sound] {clip?.name}{(loop ? " (loop)" : "")}"); }
         public void PlayOneShot(AudioClip c) => Console.WriteLine($"[sound] {c?.name}");
-        public void Stop() => isPlaying = false;
     }
 
     public class Canvas : Behaviour
@@ -360,7 +334,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale = 1;
         public static int frameCount { get; internal set; }
