@@ -80,7 +80,8 @@ public class GameTests : Play
         Assert.Equal(1, Count("sfx_1"));
         Assert.NotEqual(Vector3.zero, Camera.parent.position);
         Assert.InRange(Ui<Image>(Bar + "btn1/timermask").fillAmount, 0.6f, 0.9f);
-        Run("tap 2", "frames 30");
+        Game.shakeStrength = 0;
+        Run("frames 1", "tap 2", "frames 30");
         Assert.Equal(1, Count("sfx_0"));
         Assert.InRange(HpBar, 600, 639);
         Run("frames 20", "tap 2", "frames 15");
