@@ -79,7 +79,8 @@ public static class Program
                 if (!Host.DragUI(words[1], Int(2))) Console.WriteLine("no such UI object showing: " + words[1]);
                 break;
             case "show":
-                Console.Write(Host.DescribeUI(words.Length > 1 ? words[1] : null) ?? "no such UI object: " + words[1] + "\n");
+                string path = words.Length > 1 ? words[1] : null;
+                Console.Write(Host.DescribeUI(path) ?? (path == null ? "no UI yet\n" : "no such UI object: " + path + "\n"));
                 break;
             case "camera":
                 var t = Camera.main?.transform;

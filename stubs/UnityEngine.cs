@@ -32,7 +32,6 @@ namespace UnityEngine
             if (src?.source == null) throw new NotSupportedException("Instantiate needs an object loaded from Resources: " + original);
             var copy = Outline.Build(src.source, false, parent, src.activeSelf);
             copy.name = src.name + "(Clone)";
-            copy.source = src.source;
             if (parent == null)
             {
                 copy.transform.localPosition = src.transform.position;
@@ -126,21 +125,8 @@ namespace UnityEngine
             if (was != activeInHierarchy) Host.Propagate(this, !was);
         }
 
-        /// <summary>Active scene objects only, by name or by path from a root.</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (var go in Host.objects.ToList())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                if (go.name == name) return go;
-                if (go.transform._parent == null && name.Contains('/'))
-                {
-                    var t = go.transform.Find(name.Substring(name.IndexOf('/') + 1));
-                    if (name.StartsWith(go.name + "/") && t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            }
-            return null;
-        }
+        /// <summary>An active scene object by name.</summary>
+        public static GameObject Find(string name) => Host.objects.FirstOrDefault(go => !go.destroyed && go.activeInHierarchy && go.name == name);
     }
 
     public class Component : Object
