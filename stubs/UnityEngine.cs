@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -40,7 +39,6 @@ namespace UnityEngine
             Host.Activate(copy);
             return original is GameObject ? copy as T : copy.GetComponent(original.GetType()) as T;
         }
-        public static GameObject Instantiate(GameObject original) => Instantiate<GameObject>(original);
         public static void Destroy(Object obj) { if (obj) Host.toDestroy.Add(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
@@ -62,7 +60,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool asset)
         {
