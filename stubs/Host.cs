@@ -64,7 +64,7 @@ namespace UnityEngine
         }
 
         /// <summary>Live components of the scene, roots in creation order, depth first.</summary>
-        internal static IEnumerable<Component> AllComponents()
+        internal static List<Component> AllComponents()
         {
             var list = new List<Component>();
             void Walk(Transform t)
@@ -72,7 +72,7 @@ namespace UnityEngine
                 list.AddRange(t.gameObject.components.Where(c => !c.destroyed));
                 foreach (var child in t.children) Walk(child);
             }
-            foreach (var go in objects.Where(o => o.transform._parent == null && !o.destroyed).ToList()) Walk(go.transform);
+            foreach (var go in objects) if (go.transform._parent == null && !go.destroyed) Walk(go.transform);
             return list;
         }
 
@@ -82,8 +82,9 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 if (go.activeInHierarchy) Propagate(go, false);
-                foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.awoken)) Call(c, "OnDestroy");
-                foreach (var c in go.GetComponentsInChildren<Component>(true)) { c.destroyed = true; c.gameObject.destroyed = true; }
+                var tree = go.GetComponentsInChildren<Component>(true);
+                foreach (var c in tree.Where(c => c.awoken)) Call(c, "OnDestroy");
+                foreach (var c in tree) { c.destroyed = true; c.gameObject.destroyed = true; }
                 go.transform._parent?.children.Remove(go.transform);
                 objects.RemoveAll(o => o.destroyed);
             }
@@ -111,7 +112,7 @@ namespace UnityEngine
                 Time.frameCount++;
                 Time.deltaTime = FrameStep * Time.timeScale;
                 Time.time += Time.deltaTime;
-                var live = AllComponents().ToList();
+                var live = AllComponents();
                 bool Runs(Component c) => !c.destroyed && c.awoken && c.IsEnabled && c.gameObject.activeInHierarchy;
                 foreach (var c in live.Where(c => !c.started).ToList())
                     if (Runs(c)) { c.started = true; Call(c, "Start"); }
