@@ -251,13 +251,20 @@ namespace UnityEngine
         static void Describe(Transform t, int depth, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            string F(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
+            string F(float f) => (f == 0 ? 0 : f).ToString("0.##", CultureInfo.InvariantCulture);
             sb.Append(' ', depth * 2).Append(t.name);
             if (t.GetComponent<Text>() is Text text) sb.Append(" \"").Append(text.text).Append('"');
             if (t.GetComponent<Slider>() is Slider slider) sb.Append(" value=").Append(F(slider.value));
-            if (t.GetComponent<Image>() is Image image && image.fillAmount > 0 && image.fillAmount < 1) sb.Append(" fill=").Append(F(image.fillAmount));
+            var image = t.GetComponent<Image>();
+            if (image != null && image.fillAmount > 0 && image.fillAmount < 1) sb.Append(" fill=").Append(F(image.fillAmount));
             if (t is RectTransform rt && rt.sizeDelta != Vector2.zero) sb.Append(" size=").Append(F(rt.sizeDelta.x)).Append('x').Append(F(rt.sizeDelta.y));
             if (t.GetComponent<Button>() != null) sb.Append(" [button]");
+            string color = image == null ? null : F(image.color.r) + "," + F(image.color.g) + "," + F(image.color.b) + "," + F(image.color.a);
+            if (color != null && color != "1,1,1,1") sb.Append(" color=").Append(color);
+            if (image != null && image.material != null) sb.Append(" material=").Append(image.material.name);
+            if (image != null && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
+            if (t is RectTransform r && r.anchoredPosition != Vector2.zero) sb.Append(" pos=").Append(F(r.anchoredPosition.x)).Append(',').Append(F(r.anchoredPosition.y));
+            if (t.localScale != Vector3.one) sb.Append(" scale=").Append(F(t.localScale.x)).Append(',').Append(F(t.localScale.y)).Append(',').Append(F(t.localScale.z));
             sb.AppendLine();
             foreach (Transform child in t) Describe(child, depth + 1, sb);
         }
