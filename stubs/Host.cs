@@ -228,7 +228,8 @@ namespace UnityEngine
 
         #region showing UI
         /// <summary>The showing views under CanvasRoot (or one object by path): active objects with their
-        /// texts, slider values, fills below 1 and sizes. Null for a path that isn't there.</summary>
+        /// texts, slider values, fills below 1, sizes, and images' colours, materials and sprites, positions
+        /// and scales where not the default. Null for a path that isn't there.</summary>
         public static string DescribeUI(string path = null)
         {
             var root = CanvasRoot;
@@ -257,14 +258,19 @@ namespace UnityEngine
             if (t.GetComponent<Slider>() is Slider slider) sb.Append(" value=").Append(F(slider.value));
             var image = t.GetComponent<Image>();
             if (image != null && image.fillAmount > 0 && image.fillAmount < 1) sb.Append(" fill=").Append(F(image.fillAmount));
-            if (t is RectTransform rt && rt.sizeDelta != Vector2.zero) sb.Append(" size=").Append(F(rt.sizeDelta.x)).Append('x').Append(F(rt.sizeDelta.y));
+            var rect = t as RectTransform;
+            if (rect != null && rect.sizeDelta != Vector2.zero) sb.Append(" size=").Append(F(rect.sizeDelta.x)).Append('x').Append(F(rect.sizeDelta.y));
             if (t.GetComponent<Button>() != null) sb.Append(" [button]");
-            string color = image == null ? null : F(image.color.r) + "," + F(image.color.g) + "," + F(image.color.b) + "," + F(image.color.a);
-            if (color != null && color != "1,1,1,1") sb.Append(" color=").Append(color);
-            if (image != null && image.material != null) sb.Append(" material=").Append(image.material.name);
-            if (image != null && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
-            if (t is RectTransform r && r.anchoredPosition != Vector2.zero) sb.Append(" pos=").Append(F(r.anchoredPosition.x)).Append(',').Append(F(r.anchoredPosition.y));
-            if (t.localScale != Vector3.one) sb.Append(" scale=").Append(F(t.localScale.x)).Append(',').Append(F(t.localScale.y)).Append(',').Append(F(t.localScale.z));
+            string Join(params float[] v) => string.Join(",", v.Select(F));
+            if (image != null)
+            {
+                string color = Join(image.color.r, image.color.g, image.color.b, image.color.a);
+                if (color != "1,1,1,1") sb.Append(" color=").Append(color);
+                if (image.material != null) sb.Append(" material=").Append(image.material.name);
+                if (image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
+            }
+            if (rect != null && rect.anchoredPosition != Vector2.zero) sb.Append(" pos=").Append(Join(rect.anchoredPosition.x, rect.anchoredPosition.y));
+            if (t.localScale != Vector3.one) sb.Append(" scale=").Append(Join(t.localScale.x, t.localScale.y, t.localScale.z));
             sb.AppendLine();
             foreach (Transform child in t) Describe(child, depth + 1, sb);
         }
