@@ -267,13 +267,13 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                                     // so type 2 plays 4 then 5.
                                     SoundManager.Instance.PlaySound(CurrentDamageType * 2, false);
                                     FxBase fxBase = FxManager.Get().SpawnFx(DataManager.Get().DamageDatas[CurrentDamageType].Fx, DataManager.Get().DamageDatas[CurrentDamageType].DamageMode, hitInfo.point, mainCamera.position - hitInfo.point);
-                                    // Damage and shake wait for the effect's delay callback.
-                                    // CurrentDamageType is read when the callback runs, not when
-                                    // the tap happened.
+                                    // Damage and shake wait for the effect's delay callback,
+                                    // which uses the type fired by this tap.
+                                    int damageType = CurrentDamageType;
                                     fxBase.onDelay = () =>
                                     {
-                                        SoundManager.Instance.PlaySound(CurrentDamageType * 2 + 1, false);
-                                        warship.TakeDamage(int.Parse(gameObj.name)-1, CurrentDamageType, gameObj.position - hitInfo.point);
+                                        SoundManager.Instance.PlaySound(damageType * 2 + 1, false);
+                                        warship.TakeDamage(int.Parse(gameObj.name)-1, damageType, gameObj.position - hitInfo.point);
                                         shaking = true;
                                         shakeTimer = shakeTime;
                                         shakeVibrato = 1;
@@ -351,6 +351,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         //清空震动
         shakeTimer = 0;
         shaking = false;
+        //停止镜头转动
+        currentXSpeed = 0;
+        currentYSpeed = 0;
         //重置镜头位置
         mainCameraRoot.position = Vector3.zero;
         mainCamera.localPosition = new Vector3(0, 10, -70);

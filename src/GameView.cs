@@ -274,14 +274,14 @@ public class GameView : BaseView
         // Selecting a locked weapon still makes it current, and the ad only asks to unlock it.
         if (!Singleton<DataManager>.Get().DamageUnlock[curIndex])
         {
+            // Uses the index of this click, so a different button picked during the ad is not
+            // unlocked instead.
             SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(delegate 
             {
-                // Reads curIndex when the ad finishes, so a different button picked during the ad
-                // gets unlocked instead.
-                Singleton<DataManager>.Get().DamageUnlock[curIndex] = true;
+                Singleton<DataManager>.Get().DamageUnlock[index] = true;
                 ES3.Save("DamageUnlock", Singleton<DataManager>.Get().DamageUnlock);
-                attackbtnadicon[curIndex].SetActive(false);
-                if (curIndex == 2)
+                attackbtnadicon[index].SetActive(false);
+                if (index == 2)
                 {
                     adbtn_02.gameObject.SetActive(false);
                 }

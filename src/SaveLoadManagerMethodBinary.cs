@@ -5,7 +5,8 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 /// <summary>
-/// Save and Load both close the stream passed in, so the caller must not reuse it.
+/// Save and Load both close the stream passed in, even when they throw, so the caller must not
+/// reuse it.
 /// </summary>
 public class SaveLoadManagerMethodBinary : ISaveLoadManagerMethod
 {
@@ -13,8 +14,14 @@ public class SaveLoadManagerMethodBinary : ISaveLoadManagerMethod
     {
         // first let's serialize and save our object
         BinaryFormatter formatter = new BinaryFormatter();
-        formatter.Serialize(saveFile, objectToSave);
-        saveFile.Close();
+        try
+        {
+            formatter.Serialize(saveFile, objectToSave);
+        }
+        finally
+        {
+            saveFile.Close();
+        }
     }
 
     public System.Object Load(Type objectType, FileStream saveFile)
@@ -22,8 +29,15 @@ public class SaveLoadManagerMethodBinary : ISaveLoadManagerMethod
         BinaryFormatter formatter = new BinaryFormatter();
         // Restricts which types deserialization may create, as decided by SaveLoadTypeBinder.
         formatter.Binder = new SaveLoadTypeBinder(objectType);
-        System.Object returnValue = formatter.Deserialize(saveFile);
-        saveFile.Close();
+        System.Object returnValue;
+        try
+        {
+            returnValue = formatter.Deserialize(saveFile);
+        }
+        finally
+        {
+            saveFile.Close();
+        }
         return returnValue;
     }
 }

@@ -9,14 +9,20 @@ public class SaveLoadManagerMethodBinaryEncrypted : SaveLoadManagerEncrypter, IS
         // first let's serialize and save our object
         BinaryFormatter formatter = new BinaryFormatter();
         MemoryStream stream = new MemoryStream();
-        formatter.Serialize(stream, objectToSave);
-        // Rewound so encryption reads the serialized bytes from the start.
-        stream.Position = 0;
+        try
+        {
+            formatter.Serialize(stream, objectToSave);
+            // Rewound so encryption reads the serialized bytes from the start.
+            stream.Position = 0;
 
-        Encrypt(stream, saveFile, Key);
-        saveFile.Flush();
-        stream.Close();
-        saveFile.Close();
+            Encrypt(stream, saveFile, Key);
+            saveFile.Flush();
+        }
+        finally
+        {
+            stream.Close();
+            saveFile.Close();
+        }
     }
 
     public System.Object Load(Type objectType, FileStream saveFile)
@@ -34,11 +40,15 @@ public class SaveLoadManagerMethodBinaryEncrypted : SaveLoadManagerEncrypter, IS
             UnityEngine.Debug.LogError("[MMSaveLoadManager] Encryption key error: " + e.Message);
             return null;
         }
+        finally
+        {
+            // Closed here too when the key is wrong; the decrypted bytes are all in mStream.
+            saveFile.Close();
+        }
         // Rewound so deserialization reads the decrypted bytes from the start.
         mStream.Position = 0;
         System.Object returnValue = formatter.Deserialize(mStream);
         mStream.Close();
-        saveFile.Close();
         return returnValue;
     }
 }

@@ -38,12 +38,16 @@ public class SaveLoadManagerMethodJsonEncrypted : SaveLoadManagerEncrypter, ISav
                     Debug.LogError("[MMSaveLoadManager] Encryption key error: " + e.Message);
                     return null;
                 }
+                finally
+                {
+                    // Closed here too when the key is wrong; the decrypted text is all in mStream.
+                    saveFile.Close();
+                }
                 // Rewound so the reader sees the decrypted JSON from the start.
                 mStream.Position = 0;
                 returnValue = JsonUtility.FromJson(stream.ReadToEnd(), objectType);
             }
         }
-        saveFile.Close();
         return returnValue;
     }
 }

@@ -169,12 +169,15 @@ public class SelectWarShipView : BaseView
 
     void AdUnlockWarShip()
     {
-        // The unlock runs only in the reward callback, and it uses curIndex at callback time, not
-        // at the time of the click.
+        // The unlock runs only in the reward callback, and it uses the ship shown at the time of
+        // the click, so paging during the ad neither unlocks nor shows another ship.
+        int index = curIndex;
         SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(() => 
         {
-            Singleton<DataManager>.Get().WarShipUnlock[curIndex] = true;
+            Singleton<DataManager>.Get().WarShipUnlock[index] = true;
             ES3.Save<bool[]>("WarShipUnlock", Singleton<DataManager>.Get().WarShipUnlock);
+            if (index != curIndex)
+                return;
 
             adunlockbtn.gameObject.SetActive(false);
             unlockbtn.gameObject.SetActive(false);

@@ -160,10 +160,14 @@ public class SelectWeaponView : BaseView
 
     void AdUnlockWeapon()
     {
+        // Kept at the click, so paging during the ad neither unlocks nor shows another weapon.
+        int index = curIndex;
         SingletonMonoBehaviour<AdManager>.Get().PlayRewardVideo(() => 
         {
-            Singleton<DataManager>.Get().DamageUnlock[curIndex] = true;
+            Singleton<DataManager>.Get().DamageUnlock[index] = true;
             ES3.Save<bool[]>("DamageUnlock", Singleton<DataManager>.Get().DamageUnlock);
+            if (index != curIndex)
+                return;
 
             adunlockbtn.gameObject.SetActive(false);
             unlockbtn.gameObject.SetActive(false);

@@ -66,11 +66,11 @@ public class UINotify : Singleton<UINotify>
         
         if (observersList != null)
         {
-            // Count is read on every pass, so an observer added during dispatch is reached, while
-            // one removed during dispatch shifts later ones down and one can be skipped.
-            for (int i = 0; i < observersList.Count; i++)
+            // A copy is walked, so every observer registered when the event is sent gets it once,
+            // even if an observer is added or removed during dispatch.
+            foreach (BaseViewAction observer in observersList.ToArray())
             {
-                observersList[i].HandleNotification(data);
+                observer.HandleNotification(data);
             }
         }
     }

@@ -15,8 +15,9 @@ public class ApiTests : Play
     class Recorder : BaseViewAction
     {
         public readonly List<NotificationData> Got = new List<NotificationData>();
+        public Action OnHandle;
         public override List<UIEvent> RegisterNotifications() => new List<UIEvent>();
-        public override void HandleNotification(NotificationData data) => Got.Add(data);
+        public override void HandleNotification(NotificationData data) { Got.Add(data); OnHandle?.Invoke(); }
     }
 
     [Fact]
@@ -51,10 +52,14 @@ public class ApiTests : Play
     public void UINotifyDeliversOnceToEachObserverUntilItIsRemoved()
     {
         var notify = UINotify.Get();
+        var leaver = new Recorder();
+        leaver.OnHandle = () => notify.RemoveObserver(UIEvent.UpdateCoin, leaver);
+        notify.RegisterObserver(UIEvent.UpdateCoin, leaver);
         var recorder = new Recorder();
         notify.RegisterObserver(UIEvent.UpdateCoin, recorder);
         notify.RegisterObserver(UIEvent.UpdateCoin, recorder);
         notify.SendNotification(UIEvent.UpdateCoin, 5);
+        Assert.Single(leaver.Got);
         Assert.Equal(5, Assert.Single(recorder.Got).Data[0]);
         object reply = null;
         notify.SendNotification(UIEvent.UpdateCoin, new object[0], o => reply = o);

@@ -72,16 +72,17 @@ public class GameTests : Play
     public void ATapFiresTheWeaponAndItsDelayedHitThenTheCooldownBlocksTaps()
     {
         StartGame();
-        Run("tap 1");
+        Run("tap 1", "click " + Bar + "btn2");
         Assert.Equal(1, Count("sfx_0"));
         Assert.Equal(0, Count("sfx_1"));
         Assert.True(Game.DamageCD[0]);
         Run("frames 13");
         Assert.Equal(1, Count("sfx_1"));
+        Assert.Equal(0, Count("sfx_3"));
         Assert.NotEqual(Vector3.zero, Camera.parent.position);
         Assert.InRange(Ui<Image>(Bar + "btn1/timermask").fillAmount, 0.6f, 0.9f);
         Game.shakeStrength = 0;
-        Run("frames 1", "tap 2", "frames 30");
+        Run("click " + Bar + "btn1", "frames 1", "tap 2", "frames 30");
         Assert.Equal(1, Count("sfx_0"));
         Assert.InRange(HpBar, 600, 639);
         Run("frames 20", "tap 2", "frames 15");
@@ -141,7 +142,7 @@ public class GameTests : Play
     {
         StartGame();
         var ship = UnityEngine.Object.FindObjectOfType<WarShip>();
-        Run("tap 1", "frames 13", "tap 3", "frames 3", "click " + Hud + "bottom/restart");
+        Run("tap 1", "frames 13", "tap 3", "frames 3", "drag 1 0 5", "click " + Hud + "bottom/restart");
         Assert.True(Showing("prefab_ui_loadingpanel"));
         Assert.True(ship == null);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<WarShip>());
