@@ -21,7 +21,7 @@ public class CalcTangentPointByCircleAngle : MonoBehaviour
 
                 // The position comes from the index, the count and the radius, so changing count
                 // moves every visible child.
-                transform.GetChild(i).transform.localPosition = MyTools.CalcTangentPointByCircleAngle(i, count, radius);
+                transform.GetChild(i).localPosition = MyTools.CalcTangentPointByCircleAngle(i, count, radius);
             }
             else
             {

@@ -444,7 +444,7 @@ public class GameView : BaseView
         adpopupOpening = false;
         adpopups[popupIndex].SetActive(false);
         // Scale reset to zero so the next open grows in from nothing.
-        adpopuproots[popupIndex].transform.localScale = Vector3.zero;
+        adpopuproots[popupIndex].localScale = Vector3.zero;
     }
     void FreeCoin()
     {

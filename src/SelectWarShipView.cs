@@ -82,7 +82,7 @@ public class SelectWarShipView : BaseView
         confirmbtn.onClick.AddListener(() =>
         {
             popup.SetActive(false);
-            root.transform.localScale = Vector3.zero;
+            root.localScale = Vector3.zero;
         });
         adbtn = this.GetChildComponent<Button>("adbtn", root.gameObject);
         adbtn.onClick.AddListener(() =>
@@ -120,7 +120,7 @@ public class SelectWarShipView : BaseView
         // Select and "selected" are exclusive: an unlocked ship shows one or the other, a locked
         // ship shows neither.
         selectbtn.gameObject.SetActive(Singleton<DataManager>.Get().WarShipUnlock[curIndex] == true && curIndex != Singleton<DataManager>.Get().WarShip);
-        selected.gameObject.SetActive(Singleton<DataManager>.Get().WarShipUnlock[curIndex] == true && curIndex == Singleton<DataManager>.Get().WarShip);
+        selected.SetActive(Singleton<DataManager>.Get().WarShipUnlock[curIndex] == true && curIndex == Singleton<DataManager>.Get().WarShip);
     }
 
     void SelectWeapon(int direction)
@@ -215,7 +215,7 @@ public class SelectWarShipView : BaseView
             ES3.Save<int>("Coin", Singleton<DataManager>.Get().Coin);
             UINotify.Get().SendNotification(UIEvent.UpdateCoin);
             popup.SetActive(false);
-            root.transform.localScale = Vector3.zero;
+            root.localScale = Vector3.zero;
         });
     }
 }

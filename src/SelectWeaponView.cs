@@ -77,7 +77,7 @@ public class SelectWeaponView : BaseView
         confirmbtn.onClick.AddListener(() =>
         {
             popup.SetActive(false);
-            root.transform.localScale = Vector3.zero;
+            root.localScale = Vector3.zero;
         });
         adbtn = this.GetChildComponent<Button>("adbtn", root.gameObject);
         adbtn.onClick.AddListener(() =>
@@ -112,7 +112,7 @@ public class SelectWeaponView : BaseView
         // Select and "selected" compare against the GameManager's type, which is updated elsewhere
         // after SelectDamageType is sent.
         selectbtn.gameObject.SetActive(Singleton<DataManager>.Get().DamageUnlock[curIndex] == true && curIndex != SingletonMonoBehaviour<GameManager>.Get().CurrentDamageType);
-        selected.gameObject.SetActive(Singleton<DataManager>.Get().DamageUnlock[curIndex] == true && curIndex == SingletonMonoBehaviour<GameManager>.Get().CurrentDamageType);
+        selected.SetActive(Singleton<DataManager>.Get().DamageUnlock[curIndex] == true && curIndex == SingletonMonoBehaviour<GameManager>.Get().CurrentDamageType);
     }
 
     void SelectWeapon(int direction)
@@ -185,7 +185,7 @@ public class SelectWeaponView : BaseView
         // The buttons are switched here directly, because the current type may not have changed
         // yet when UpdateUI runs.
         selectbtn.gameObject.SetActive(false);
-        selected.gameObject.SetActive(true);
+        selected.SetActive(true);
 
         UINotify.Get().SendNotification(UIEvent.SelectDamageType, curIndex);
     }
@@ -198,7 +198,7 @@ public class SelectWeaponView : BaseView
             ES3.Save<int>("Coin", Singleton<DataManager>.Get().Coin);
             UINotify.Get().SendNotification(UIEvent.UpdateCoin);
             popup.SetActive(false);
-            root.transform.localScale = Vector3.zero;
+            root.localScale = Vector3.zero;
         });
     }
 }

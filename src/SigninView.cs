@@ -67,7 +67,7 @@ public class SigninView : BaseView
         confirmbtn.onClick.AddListener(() =>
         {
             popup.SetActive(false);
-            root.transform.localScale = Vector3.zero;
+            root.localScale = Vector3.zero;
             Destroy();
         });
     }
@@ -114,7 +114,7 @@ public class SigninView : BaseView
 
             adsigninbtn.gameObject.SetActive(canSignIn);
             signinbtn.gameObject.SetActive(canSignIn);
-            selected.gameObject.SetActive(!canSignIn);
+            selected.SetActive(!canSignIn);
         }
     }
 
@@ -153,7 +153,7 @@ public class SigninView : BaseView
 
         adsigninbtn.gameObject.SetActive(false);
         signinbtn.gameObject.SetActive(false);
-        selected.gameObject.SetActive(true);
+        selected.SetActive(true);
 
         //显示奖励弹窗
         popup.SetActive(true);

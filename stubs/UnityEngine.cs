@@ -83,7 +83,6 @@ namespace UnityEngine
             transform = t;
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform._parent == null ? !asset : transform._parent.gameObject.activeInHierarchy);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
