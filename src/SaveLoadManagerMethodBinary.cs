@@ -29,16 +29,14 @@ public class SaveLoadManagerMethodBinary : ISaveLoadManagerMethod
         BinaryFormatter formatter = new BinaryFormatter();
         // Restricts which types deserialization may create, as decided by SaveLoadTypeBinder.
         formatter.Binder = new SaveLoadTypeBinder(objectType);
-        System.Object returnValue;
         try
         {
-            returnValue = formatter.Deserialize(saveFile);
+            return formatter.Deserialize(saveFile);
         }
         finally
         {
             saveFile.Close();
         }
-        return returnValue;
     }
 }
 

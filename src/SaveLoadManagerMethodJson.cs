@@ -23,18 +23,16 @@ public class SaveLoadManagerMethodJson : ISaveLoadManagerMethod
     {
         // The file is read as UTF-8 and parsed into objectType.
         StreamReader sr = new StreamReader(saveFile, Encoding.UTF8);
-        object result;
         try
         {
             string ret = sr.ReadToEnd();
             Debug.Log(ret);
-            result = JsonUtility.FromJson(ret, objectType);
+            return JsonUtility.FromJson(ret, objectType);
         }
         finally
         {
             sr.Close();
             saveFile.Close();
         }
-        return result;
     }
 }

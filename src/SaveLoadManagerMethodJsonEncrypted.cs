@@ -24,7 +24,6 @@ public class SaveLoadManagerMethodJsonEncrypted : SaveLoadManagerEncrypter, ISav
 
     public System.Object Load(Type objectType, FileStream saveFile)
     {
-        System.Object returnValue = null;
         using (MemoryStream mStream = new MemoryStream())
         {
             using (StreamReader stream = new StreamReader(mStream))
@@ -45,9 +44,8 @@ public class SaveLoadManagerMethodJsonEncrypted : SaveLoadManagerEncrypter, ISav
                 }
                 // Rewound so the reader sees the decrypted JSON from the start.
                 mStream.Position = 0;
-                returnValue = JsonUtility.FromJson(stream.ReadToEnd(), objectType);
+                return JsonUtility.FromJson(stream.ReadToEnd(), objectType);
             }
         }
-        return returnValue;
     }
 }
