@@ -262,7 +262,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                                 if (hit)
                                 {
                                     Debug.DrawLine(ray.origin, hitInfo.point, Color.green);
-                                    Transform gameObj = hitInfo.collider.transform;
+                                    Transform part = hitInfo.collider.transform;
                                     // The launch sound is type*2 and the impact sound is type*2+1,
                                     // so type 2 plays 4 then 5.
                                     SoundManager.Instance.PlaySound(CurrentDamageType * 2, false);
@@ -273,7 +273,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                                     fxBase.onDelay = () =>
                                     {
                                         SoundManager.Instance.PlaySound(damageType * 2 + 1, false);
-                                        warship.TakeDamage(int.Parse(gameObj.name)-1, damageType, gameObj.position - hitInfo.point);
+                                        warship.TakeDamage(int.Parse(part.name)-1, damageType, part.position - hitInfo.point);
                                         shaking = true;
                                         shakeTimer = shakeTime;
                                         shakeVibrato = 1;

@@ -66,7 +66,7 @@ public class GameView : BaseView
     DOTweenAnimation tips;
 
     bool isSpeedUp;
-    bool[] damageCdCoroutine;
+    bool[] damageCdRunning;
     float[] damageCdTimer;
     float[] damageCdTime;
 
@@ -133,16 +133,16 @@ public class GameView : BaseView
         attackbtnbgs = new Image[content.childCount + 2];
         attackbtnmasks = new Image[content.childCount + 2];
         attackbtnadicon = new GameObject[content.childCount + 2];
-        damageCdCoroutine = new bool[content.childCount + 2];
+        damageCdRunning = new bool[content.childCount + 2];
         damageCdTimer = new float[content.childCount + 2];
         damageCdTime = new float[content.childCount + 2];
         for (int i = 0; i < content.childCount; i++)
         {
             // Copied into a local so each lambda keeps its own index instead of the loop's final
             // value.
-            int temp = i;
+            int index = i;
             attackbtns[i] = content.GetChild(i).GetComponent<Button>();
-            attackbtns[i].onClick.AddListener(() => SelectDamageType(temp));
+            attackbtns[i].onClick.AddListener(() => SelectDamageType(index));
             attackbtnbgs[i] = attackbtns[i].GetComponent<Image>();
             attackbtnmasks[i] = GetChildComponent<Image>("timermask", attackbtns[i].gameObject, true);
             attackbtnadicon[i] = GetChild("ad", attackbtns[i].gameObject, true);
@@ -195,14 +195,14 @@ public class GameView : BaseView
         // The bar is 640 units wide at full health, so 0.5 gives 320.
         warshiphp.sizeDelta = new Vector2(640 * curHp, 32);
 
-        for(int i = 0; i < damageCdCoroutine.Length; i++)
+        for(int i = 0; i < damageCdRunning.Length; i++)
         {
-            if (damageCdCoroutine[i])
+            if (damageCdRunning[i])
             {
                 damageCdTimer[i] -= Time.deltaTime;
                 if(damageCdTimer[i] <= 0)
                 {
-                    damageCdCoroutine[i] = false;
+                    damageCdRunning[i] = false;
                     damageCdTimer[i] = 0;
                     // Clearing the shared cooldown flag makes the weapon usable again in
                     // GameManager.
@@ -296,7 +296,7 @@ public class GameView : BaseView
     }
     public void UpdateMask(int damageType)
     {
-        damageCdCoroutine[damageType] = true;
+        damageCdRunning[damageType] = true;
         damageCdTimer[damageType] = Singleton<DataManager>.Get().DamageDatas[damageType].CD;
         // Keeps the full duration so Update can work out the fill fraction.
         damageCdTime[damageType] = damageCdTimer[damageType];
@@ -321,9 +321,9 @@ public class GameView : BaseView
         // Snaps the bar to full without lerping.
         curHp = targetHp = 1;
         warshiphp.sizeDelta = new Vector2(640, 32);
-        for(int i = 0; i < damageCdCoroutine.Length; i++)
+        for(int i = 0; i < damageCdRunning.Length; i++)
         {
-            damageCdCoroutine[i] = false;
+            damageCdRunning[i] = false;
             attackbtnmasks[i].fillAmount = 0;
         }
 

@@ -43,12 +43,12 @@ public class SelectWarShipView : BaseView
         leftarrowbtn = this.GetChildComponent<Button>("left");
         leftarrowbtn.onClick.AddListener(() =>
         {
-            SelectWeapon(-1);
+            SelectWarShip(-1);
         });
         rightarrowbtn = this.GetChildComponent<Button>("right");
         rightarrowbtn.onClick.AddListener(() =>
         {
-            SelectWeapon(1);
+            SelectWarShip(1);
         });
 
         adunlockbtn = this.GetChildComponent<Button>("btns/adbtn", false);
@@ -105,7 +105,7 @@ public class SelectWarShipView : BaseView
 
     void UpdateUI()
     {
-        // curIndex stays in 0..Length-1 because the arrows hide at the ends and SelectWeapon
+        // curIndex stays in 0..Length-1 because the arrows hide at the ends and SelectWarShip
         // checks the same bounds.
         warshipIcon.sprite = Singleton<DataManager>.Get().WarShipDatas[curIndex].Icon;
         warshipName.text = Singleton<DataManager>.Get().WarShipDatas[curIndex].Name;
@@ -123,7 +123,7 @@ public class SelectWarShipView : BaseView
         selected.SetActive(Singleton<DataManager>.Get().WarShipUnlock[curIndex] == true && curIndex == Singleton<DataManager>.Get().WarShip);
     }
 
-    void SelectWeapon(int direction)
+    void SelectWarShip(int direction)
     {
         if (direction == -1 && curIndex == 0 || direction == 1 && curIndex == Singleton<DataManager>.Get().WarShipDatas.Length - 1)
         {
